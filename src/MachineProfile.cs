@@ -39,7 +39,7 @@ public static class MachineProfile
 
         // Intel Iris/UHD/HD are the integrated lines; Arc "A"/"B" models are dGPUs.
         if (low.Contains("intel"))
-            return !Regex.IsMatch(low, @"arc\s*(pro\s*)?[ab]\d");
+            return !Regex.IsMatch(low, @"arc\s*(\(tm\)\s*)?(pro\s*)?[ab]\d");
 
         // RX, desktop Vega and Pro W cards are discrete; the names matched below are APU graphics.
         if (low.Contains("radeon") || low.Contains("amd"))
