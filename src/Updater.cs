@@ -152,7 +152,7 @@ public static class Updater
             // Both executables must be present, so a payload that can't restart the launcher or
             // start the game is never applied.
             if (!File.Exists(Path.Combine(payload, LauncherExe)) ||
-                !File.Exists(Path.Combine(payload, "wwe2k17_native.exe")))
+                !File.Exists(Path.Combine(payload, NativeExe)))
                 throw new InvalidDataException("The zip is missing the launcher or the game files.");
 
             var script = Path.Combine(staging, "apply-update.ps1");
@@ -194,6 +194,7 @@ public static class Updater
 
     private const string ZipRoot = "WWE2K17-PC/";
     private const string LauncherExe = "WWE2K17 Launcher.exe";
+    internal const string NativeExe = "wwe2k17_native.exe";
 
     /// <remarks>
     /// The script gets paths through parameters (not a heredoc with a quote in it) and writes an
