@@ -41,6 +41,7 @@ public partial class MainWindow : Window
         ];
         Title = T(Title);
         Translate(this);
+        ShowEngine();
         RefreshStatus();
         RefreshDlc();
 
@@ -60,6 +61,9 @@ public partial class MainWindow : Window
     }
 
     string T(string fr) => Loc.T(fr, _settings.Language);
+
+    /// <summary>The engine that JOUER starts, chosen by the settings' Id.</summary>
+    Engine? Selected => _engines.FirstOrDefault(e => e.Id == _settings.Engine);
 
     void Say(string text) => Message.Text = text;
 
@@ -89,9 +93,10 @@ public partial class MainWindow : Window
             GameSetup.UpdateState.Wrong => "MAUVAISE VERSION",
             _ => "ABSENT",
         });
-        var engine = _engines.FirstOrDefault(e => e.Id == _settings.Engine);
-        PlayButton.ToolTip = engine is null ? null : $"{T("MOTEUR")} : {engine.Name}\n{engine.Info}";
     }
+
+    void ShowEngine() =>
+        PlayButton.ToolTip = Selected is { } engine ? $"{T("MOTEUR")} : {engine.Name}\n{engine.Info}" : null;
 
     void RefreshDlc()
     {
@@ -226,7 +231,7 @@ public partial class MainWindow : Window
 
     void OnPlay(object sender, RoutedEventArgs e)
     {
-        var engine = _engines.FirstOrDefault(x => x.Id == _settings.Engine);
+        var engine = Selected;
         var problem = engine is null || !File.Exists(engine.Exe) ? "Le moteur n'est pas compilé : lance tools\\build.ps1."
             : !_setup.HasGame ? "Le jeu n'est pas installé : va dans FICHIERS DU JEU."
             : _setup.CheckUpdate() switch
@@ -302,7 +307,7 @@ public partial class MainWindow : Window
         _settings.Internal = _profile.Internal;
         Save();
         PresetPanel.Visibility = Visibility.Collapsed;
-        RefreshStatus();
+        ShowEngine();
     }
 
     void OnSkipPreset(object sender, RoutedEventArgs e) => PresetPanel.Visibility = Visibility.Collapsed;
