@@ -194,7 +194,12 @@ public sealed class DlcStore
             throw new ArgumentException("Invalid DLC name.");
         }
 
-        TryDelete(Path.Combine(_contentRoot, name));
+        // Unlike TryDelete, a failure here is thrown, so the header stays with the data it indexes.
+        var data = Path.Combine(_contentRoot, name);
+        if (Directory.Exists(data))
+        {
+            Directory.Delete(data, true);
+        }
         var header = Path.Combine(_headerRoot, name + ".header");
         if (File.Exists(header))
         {

@@ -68,8 +68,19 @@ public sealed class StfsPackage : IDisposable
         _tablesPerLevel = 1 << _blockShift;
     }
 
-    public static StfsPackage Open(string path) => new(new FileStream(
-        path, FileMode.Open, FileAccess.Read, FileShare.Read, 64 * 1024));
+    public static StfsPackage Open(string path)
+    {
+        var file = new FileStream(path, FileMode.Open, FileAccess.Read, FileShare.Read, 64 * 1024);
+        try
+        {
+            return new StfsPackage(file);
+        }
+        catch
+        {
+            file.Dispose();
+            throw;
+        }
+    }
 
     public List<Entry> ReadFileTable()
     {
@@ -123,6 +134,8 @@ public sealed class StfsPackage : IDisposable
         var total = entries.Where(e => !e.IsDirectory).Sum(e => (long)e.Size);
         var done = 0L;
         var root = Path.GetFullPath(destination);
+        // A drive root or a path given with a trailing separator already ends in one.
+        var inside = Path.EndsInDirectorySeparator(root) ? root : root + Path.DirectorySeparatorChar;
         Directory.CreateDirectory(root);
 
         var buffer = new byte[BlockSize];
@@ -130,9 +143,9 @@ public sealed class StfsPackage : IDisposable
         {
             var e = entries[i];
             var path = Path.GetFullPath(Path.Combine(root, RelativePath(i, entries)));
-            // Appending the separator also rejects the root itself and sibling folders that merely
-            // share its prefix.
-            if (!path.StartsWith(root + Path.DirectorySeparatorChar, StringComparison.OrdinalIgnoreCase))
+            // Ending the prefix in a separator also rejects the root itself and sibling folders
+            // that merely share its prefix.
+            if (!path.StartsWith(inside, StringComparison.OrdinalIgnoreCase))
                 throw new InvalidDataException("Package entry escapes the install folder: " + e.Name);
 
             if (e.IsDirectory)

@@ -111,7 +111,7 @@ public static class Updater
                 using var stream = File.OpenRead(zip);
                 var hash = Convert.ToHexString(SHA256.HashData(stream));
                 if (!hash.Equals(release.Sha256, StringComparison.OrdinalIgnoreCase))
-                    throw new InvalidDataException("The downloaded file is damaged (checksum does not match).");
+                    throw new InvalidDataException("Le fichier téléchargé est endommagé (la somme de contrôle ne correspond pas).");
             }
 
             // Unpack. "WWE2K17-PC/" is the root folder inside the zip.
