@@ -182,14 +182,14 @@ public sealed class StfsPackage : IDisposable
     private long BlockToOffset(uint blockIndex)
     {
         long hashBlocks = blockIndex;
-        long shift = 170;
+        long shift = BlocksPerHashTable;
         for (var level = 0; level < 3; level++)
         {
             // Adds the hash tables that come before this block at each level, each one block,
             // doubled when _blockShift is 1.
             hashBlocks += ((long)blockIndex + shift) / shift << _blockShift;
             if (blockIndex < shift) break;
-            shift *= 170;
+            shift *= BlocksPerHashTable;
         }
         // Shifting by 12 multiplies by BlockSize 0x1000.
         return _dataStart + (hashBlocks << 12);
@@ -199,10 +199,10 @@ public sealed class StfsPackage : IDisposable
     {
         // Blocks below 170 use the first level-0 table, which sits at the very start of the data
         // area.
-        if (blockIndex < 170) return 0;
-        long hb = blockIndex / 170 * (BlocksPerHashTable + _tablesPerLevel);
-        hb += ((long)blockIndex / (170 * 170) + 1) * _tablesPerLevel;
-        if (blockIndex < 170L * 170) return hb;
+        if (blockIndex < BlocksPerHashTable) return 0;
+        long hb = blockIndex / BlocksPerHashTable * (BlocksPerHashTable + _tablesPerLevel);
+        hb += ((long)blockIndex / (BlocksPerHashTable * BlocksPerHashTable) + 1) * _tablesPerLevel;
+        if (blockIndex < BlocksPerHashTable * BlocksPerHashTable) return hb;
         return hb + _tablesPerLevel;
     }
 
@@ -214,7 +214,7 @@ public sealed class StfsPackage : IDisposable
         var hashBlock = Level0HashBlock(blockIndex);
         // The index within the table is blockIndex mod 170 times the 24-byte entry size, e.g.
         // block 171 gives offset 24.
-        var offset = (blockIndex % 170) * 24;
+        var offset = (blockIndex % BlocksPerHashTable) * HashEntrySize;
         // With two tables per level, each copy is tried in turn and the first in-range pointer is
         // used.
         for (var t = 0; t < _tablesPerLevel; t++)
