@@ -12,7 +12,7 @@ namespace Launcher;
 public sealed class DlcStore
 {
     /// <summary>WWE 2K17's title id, used here to recognise the right game for a download.</summary>
-    public const uint TitleId = 0x545408BA; // 1414793402
+    public const uint TitleId = GameSetup.TitleId;
 
     /// <summary>
     /// Size of the header index file up to, but not including, the trailing 0xFFFFFFFF marker;
@@ -126,13 +126,13 @@ public sealed class DlcStore
         {
             using var package = StfsPackage.Open(packagePath);
 
-            if (package.ContentType != 0x00000002u)
+            if (package.ContentType != StfsPackage.MarketplaceContent)
             {
                 return new InstallResult(file, false, package.ContentType switch
                 {
                     0x00000001u => "This is a saved game, not DLC.",
                     0x00010000u => "This is a gamer profile, not DLC.",
-                    0x000B0000u => "This is a title update, not DLC.",
+                    GameSetup.TitleUpdateContent => "This is a title update, not DLC.",
                     _ => $"Not a DLC package (content type {package.ContentType:X8}).",
                 });
             }
@@ -243,13 +243,13 @@ public sealed class DlcStore
         BinaryPrimitives.WriteUInt32BigEndian(buffer.AsSpan(0x000), 1);
         BinaryPrimitives.WriteUInt32BigEndian(buffer.AsSpan(0x004), 2);
 
-        var name8 = Encoding.BigEndianUnicode.GetBytes(displayName.Length > 0 ? displayName : name);
+        var displayNameBytes = Encoding.BigEndianUnicode.GetBytes(displayName.Length > 0 ? displayName : name);
         // 254 bytes is 127 UTF-16 characters, so at least one zero character stays at the end of
         // the 0x100-byte field to end the name that List reads.
-        Array.Copy(name8, 0, buffer, 0x008, Math.Min(name8.Length, 254));
+        Array.Copy(displayNameBytes, 0, buffer, 0x008, Math.Min(displayNameBytes.Length, 254));
 
-        var name108 = Encoding.ASCII.GetBytes(name);
-        Array.Copy(name108, 0, buffer, 0x108, Math.Min(name108.Length, 42));
+        var nameBytes = Encoding.ASCII.GetBytes(name);
+        Array.Copy(nameBytes, 0, buffer, 0x108, Math.Min(nameBytes.Length, 42));
 
         BinaryPrimitives.WriteUInt64BigEndian(buffer.AsSpan(0x138), 0);
         BinaryPrimitives.WriteUInt32BigEndian(buffer.AsSpan(0x140), TitleId);
