@@ -486,13 +486,13 @@ public static class Loc
         // The match is exact and case-sensitive. For example, "English" or "en" is not found and
         // gives -1, and so does a null language. Only the lowercase names listed in Keys select a
         // column.
-        var collumn = System.Array.IndexOf(Keys, language);
+        var column = System.Array.IndexOf(Keys, language);
         // Column 0 is French, and since the key already is the French text, it comes back as is. A
         // column of -1 (an unknown language) also returns the key. Build drops the French column
         // from each stored row, so Keys index n maps to stored index n - 1. For example, "german"
         // is Keys index 2 and stored index 1, so "RETOUR" gives "ZURÜCK". A French text with no
         // row comes back unchanged in every language.
-        return collumn > 0 && Table.TryGetValue(fr, out var words) ? words[collumn - 1] : fr;
+        return column > 0 && Table.TryGetValue(fr, out var words) ? words[column - 1] : fr;
     }
 
     /// <summary>The language of a computer that is not set up.</summary>
