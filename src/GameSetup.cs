@@ -55,11 +55,11 @@ public sealed class GameSetup
         try
         {
             using var sha = SHA256.Create();
-            using var a = File.OpenRead(update);
-            using var b = File.OpenRead(game);
+            using var updateFile = File.OpenRead(update);
+            using var gameFile = File.OpenRead(game);
             // One SHA256 instance can be reused because ComputeHash resets it after each call.
-            var same = Convert.ToHexString(sha.ComputeHash(b)) == ExpectedXexpSha256 &&
-                       Convert.ToHexString(sha.ComputeHash(a)) == ExpectedXexpSha256;
+            var same = Convert.ToHexString(sha.ComputeHash(gameFile)) == ExpectedXexpSha256 &&
+                       Convert.ToHexString(sha.ComputeHash(updateFile)) == ExpectedXexpSha256;
             return same ? UpdateState.Ok : UpdateState.Wrong;
         }
         catch (IOException)
